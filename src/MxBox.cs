@@ -1,5 +1,14 @@
 using UnityEngine;
 
+public enum BoxType
+{
+	BT_WOOD,
+	BT_PAPER,
+	BT_STONE,
+	BT_STEEL,
+	BT_BALLOON
+};
+
 public class MxBox : MonoBehaviour {
 
     public BoxType boxType;
