@@ -46,7 +46,10 @@ public class MxBox : MonoBehaviour {
             isFallWater = true;
             Vibrate();
             if(MxGameMgr.GetInstance().GetGameMode() == GameMode.GM_PLAY)
-            { }
+            {
+                MxSoundMgr.GetInstance().PlayWater();
+                MxGameMgr.GetInstance().MakeWaterDrop(transform.position);
+            }
         }
 	}
 
@@ -70,6 +73,7 @@ public class MxBox : MonoBehaviour {
 
     void Vibrate()
     {
+        if (!MxOptionMgr.GetInstance().GetOffVibrate())
             Handheld.Vibrate();
     }
 

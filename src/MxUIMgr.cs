@@ -294,6 +294,7 @@ public class MxUIMgr : MonoBehaviour
 	/// <param name="highScore">High score.</param>
 	public void SetHighScore(int highScore)
 	{
+		MxUtils.ChangeText(textGameOver, highScore.ToString());
 	}
 
 	/// <summary>
