@@ -494,6 +494,7 @@ public class MxUIMgr : MonoBehaviour
 				}
 				else if(hit.transform==buttonMoreGames) 
 				{
+					More();
 				}
 				else if(hit.transform==buttonBGMon) 
 				{
@@ -559,10 +560,12 @@ public class MxUIMgr : MonoBehaviour
 				}
 				else if(hit.transform==buttonLeaderboard) 
 				{					
+					Leaderboard();
 				}
 				else if(hit.transform==buttonShareURL) 
 				{
 					int score = MxGameMgr.GetInstance ().GetScore ();
+					Share();
 				}
 
 			}
