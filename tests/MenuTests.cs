@@ -1,0 +1,140 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The menu jobs that go through outside services, typed into the example as a person would.
+/// </summary>
+public class MenuTests
+{
+	static MxUIMgr ui { get { return MxUIMgr.GetInstance(); } }
+	static MxOptionMgr options { get { return MxOptionMgr.GetInstance(); } }
+
+	[Fact]
+	public void ShopBuysACharacterWithCoinsAndARoundFromTheTitlePlaysIt()
+	{
+		using (Game run = new Game(Game.Saved(("Coins", 60)))) {
+			Assert.EndsWith("shown=shopCanvas", run.Do("click ShopButton"));
+			Assert.StartsWith("mode=GM_READY score=0 best=0 coins=10", run.Do("click CharacterButton2"));
+			Assert.True(options.IsStoneBox());
+			Assert.Equal(2, PlayerPrefs.GetInt("Character"));
+			Assert.False(ui.lockImages[0].activeSelf);
+			run.Do("click BackButton", "click RestartButton", "click TapButton");
+			Assert.Equal(BoxType.BT_STONE, run.box.boxType);
+		}
+	}
+
+	[Fact]
+	public void ShopFailsWithoutEnoughCoinsAndOnlyChoosesOwnedOnes()
+	{
+		using (Game run = new Game(Game.Saved(("Coins", 80), ("LockImage0", 1)))) {
+			run.Do("click ShopButton");
+			Assert.EndsWith("coins=80 shown=shopCanvas,purchaseFail", run.Do("click CharacterButton4"));
+			Assert.False(options.IsSteelBox());
+			Assert.EndsWith("shown=shopCanvas", run.Do("wait 2.6"));
+			Assert.Contains("coins=80 shown=mainMenuCanvas", run.Do("click CharacterButton2"));
+			Assert.Equal(2, PlayerPrefs.GetInt("Character"));
+			run.Do("click CharacterButton1");
+			Assert.Equal(1, PlayerPrefs.GetInt("Character"));
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginGreetsListsTheScoresAndLogsOut()
+	{
+		using (Game run = new Game()) {
+			FBManager facebook = FBManager.Instance;
+			run.Do("click FBLogin");
+			Assert.Equal(0.0f, Time.timeScale);
+			run.Do("wait 0.1");
+			Assert.Equal(1.0f, Time.timeScale);
+			Assert.True(facebook.DialogueLoggedIn.activeSelf);
+			Assert.Equal("Hi, " + Environment.UserName, facebook.DialogueUserName.GetComponent<Text>().text);
+			Assert.Equal(128, facebook.DialogueProfilePic.GetComponent<Image>().sprite.texture.width);
+			run.Do("click TapButton");
+			run.Stack(1);
+			run.Lose();
+			run.Do("click FacebookButton", "wait 0.1");
+			Transform row = facebook.scrollScoreList.transform.Find("ScoreEntryPanel(Clone)");
+			Assert.Equal(1, facebook.scrollScoreList.transform.childCount);
+			Assert.Equal(Environment.UserName, row.Find("FriendName").GetComponent<Text>().text);
+			Assert.Equal("1", row.Find("FriendScore").GetComponent<Text>().text);
+			Assert.NotNull(row.Find("FriendPic").GetComponent<Image>().sprite);
+			Assert.EndsWith("shown=mainMenuCanvas", run.Do("click FBLogout"));
+			Assert.True(facebook.DialogueNotLoggedIn.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ScorePostedBeforeLoginIsAnsweredWithAnError()
+	{
+		using (Game run = new Game()) {
+			run.Do("click TapButton");
+			Assert.EndsWith("shown=gameOverCanvas", run.Lose());
+			Assert.Contains("Score Submitted Successfully{\"error\":{\"message\":\"An active access token is needed: log in first.\"}}", run.log);
+		}
+	}
+
+	[Fact]
+	public void LeaderboardGetsTheBestAtRoundEndAndShowsIt()
+	{
+		using (Game run = new Game()) {
+			run.Do("click TapButton");
+			run.Stack(1);
+			run.Lose();
+			Assert.Contains("[leaderboard] score sent: 1", run.log);
+			run.Do("tap buttonLeaderboard", "click Leaderboard");
+			Assert.Equal(2, run.Count("[leaderboard] best score: 1"));
+		}
+	}
+
+	[Fact]
+	public void ShareRateAndMoreGamesOpenTheirPages()
+	{
+		using (Game run = new Game()) {
+			run.Do("click Share", "click Rate", "click More");
+			Assert.Contains("[share] TOWER STACK : Drop Building https://play.google.com/store/apps/details?id=com.sg.tower.stack.drop.buildingblocks", run.log);
+			Assert.Contains("[open] https://play.google.com/store/apps/details?id=com.sg.tower.stack.drop.buildingblocks", run.log);
+			Assert.Contains("[open] https://play.google.com/store/apps/developer?id=Melnoro+Games", run.log);
+			run.Do("click TapButton");
+			run.Lose();
+			run.Do("tap buttonShareURL");
+			Assert.Equal(2, run.Count("[share]"));
+		}
+	}
+
+	[Fact]
+	public void RateAndLikeOnTheTitleUnlockTheStoneAndBalloonBoxes()
+	{
+		using (Game run = new Game(Game.Saved(("PLAY_COUNT", 1)))) {
+			run.Do("tap buttonMoreGames");
+			Assert.Contains("[open] https://play.google.com/store/apps/developer?id=Melnoro+Games", run.log);
+			run.Do("tap buttonRate", "wait 1.9");
+			Assert.Contains("[open] TODO: your app in app store url here.", run.log);
+			Assert.False(options.IsStoneBox());
+			run.Do("wait 0.2");
+			Assert.True(options.IsStoneBox());
+			Assert.False(ui.hiderBoxStone.gameObject.activeSelf);
+			run.Do("tap buttonLike", "wait 2.1");
+			Assert.True(options.IsBalloonBox());
+			Assert.StartsWith("mode=GM_PLAY", run.Do("tap buttonBoxStone"));
+			Assert.Equal(BoxType.BT_STONE, run.box.boxType);
+		}
+	}
+
+	[Fact]
+	public void CrossPromotionChangesItsIconEvery3SecondsAndOpensThatGame()
+	{
+		using (Game run = new Game()) {
+			Image icon = Engine.Find("InAppPromotion").GetComponent<Image>();
+			Sprite first = icon.overrideSprite;
+			run.Do("wait 2.9");
+			Assert.Equal(first, icon.overrideSprite);
+			run.Do("wait 0.2");
+			Assert.NotEqual(first, icon.overrideSprite);
+			run.Do("click InAppPromotion");
+			Assert.Contains("[open] https://example.com/game" + icon.overrideSprite.name.Substring(4), run.log);
+		}
+	}
+}
