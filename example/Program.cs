@@ -36,6 +36,7 @@ public static class Example
 	{
 		BuildScene(p_args.Length > 0 ? p_args[0] : "save");
 		Console.WriteLine(USAGE);
+		Console.WriteLine(Status());
 		string line;
 		while (!Engine.isQuitting && (line = Console.ReadLine()) != null) {
 			Console.WriteLine(Execute(line));

@@ -20,12 +20,7 @@ namespace UnityEngine.UI
 		public string text
 		{
 			get { return m_text; }
-			set {
-				if (value != m_text) {
-					Debug.Log("[text] " + name + ": " + value);
-				}
-				m_text = value;
-			}
+			set { m_text = Debug.ShowText(name, m_text, value); }
 		}
 	}
 

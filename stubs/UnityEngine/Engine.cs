@@ -551,7 +551,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public T GetComponent<T>()
 		{
@@ -653,11 +652,6 @@ namespace UnityEngine
 		public Transform root { get { return m_parent ? m_parent.root : this; } }
 
 		public int childCount { get { return m_children.Count; } }
-
-		public void SetParent(Transform p_parent)
-		{
-			SetParent(p_parent, true);
-		}
 
 		public void SetParent(Transform p_parent, bool p_worldPositionStays)
 		{

@@ -62,8 +62,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider;
-
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit2D

@@ -19,6 +19,17 @@ namespace UnityEngine
 		{
 			Log("[exception] " + p_exception);
 		}
+
+		/// <summary>
+		/// Shown text is printed when it changes; returns the new text.
+		/// </summary>
+		internal static string ShowText(string p_name, string p_old, string p_new)
+		{
+			if (p_new != p_old) {
+				Log("[text] " + p_name + ": " + p_new);
+			}
+			return p_new;
+		}
 	}
 
 	public static class Application
@@ -195,14 +206,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
 	/// <summary>
 	/// Waits in game time, so a time scale of 0 holds it.
 	/// </summary>
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal float m_seconds;
 
@@ -212,7 +219,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForEndOfFrame : YieldInstruction
+	public class WaitForEndOfFrame
 	{
 	}
 
@@ -270,12 +277,8 @@ namespace UnityEngine
 	{
 		public int sortingOrder = 0;
 		public Color color = Color.white;
-		public Sprite sprite;
 	}
 
-	/// <summary>
-	/// Shown text is printed when it changes.
-	/// </summary>
 	public class TextMesh : Component
 	{
 		string m_text;
@@ -283,12 +286,7 @@ namespace UnityEngine
 		public string text
 		{
 			get { return m_text; }
-			set {
-				if (value != m_text) {
-					Debug.Log("[text] " + name + ": " + value);
-				}
-				m_text = value;
-			}
+			set { m_text = Debug.ShowText(name, m_text, value); }
 		}
 	}
 
@@ -336,11 +334,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture;
-		public Rect rect;
 
 		public static Sprite Create(Texture2D p_texture, Rect p_rect, Vector2 p_pivot)
 		{
-			return new Sprite { texture = p_texture, rect = p_rect };
+			return new Sprite { texture = p_texture };
 		}
 	}
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 p_a, float p_f) { return new Vector2(p_a.x * p_f, p_a.y * p_f); }
 		public static implicit operator Vector3(Vector2 p_v) { return new Vector3(p_v.x, p_v.y, 0); }
 		public static implicit operator Vector2(Vector3 p_v) { return new Vector2(p_v.x, p_v.y); }
-
-		public override string ToString()
-		{
-			return string.Format("({0:F2}, {1:F2})", x, y);
-		}
 	}
 
 	public struct Vector3
@@ -57,18 +52,10 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 p_a, Vector3 p_b) { return new Vector3(p_a.x - p_b.x, p_a.y - p_b.y, p_a.z - p_b.z); }
 		public static Vector3 operator *(Vector3 p_a, float p_f) { return new Vector3(p_a.x * p_f, p_a.y * p_f, p_a.z * p_f); }
 		public static Vector3 operator /(Vector3 p_a, float p_f) { return new Vector3(p_a.x / p_f, p_a.y / p_f, p_a.z / p_f); }
-
-		public override string ToString()
-		{
-			return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-		}
 	}
 
 	public struct Quaternion
 	{
-		public float x;
-		public float y;
-		public float z;
 		public float w;
 
 		public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
