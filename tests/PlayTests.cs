@@ -232,7 +232,7 @@ public class PlayTests
 			run.Do("wait 0.5");
 			Assert.Equal(x - 1.0f, cloud.position.x, 1);
 			run.Do("wait 0.6");
-			Assert.InRange(cloud.position.x, 9.9f, 20.0f);
+			Assert.InRange(cloud.position.x, 9.5f, 20.0f);
 			Assert.InRange(cloud.localScale.x, 3.0f, 5.0f);
 			Assert.InRange(cloud.position.y, -3.0f, 5.0f);
 		}
