@@ -51,7 +51,7 @@ public static class Example
 		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>().orthographicSize = 5;
 		camera.AddComponent<MxCamera>();
-		GameObject land = Collide(new GameObject("Land"), new Vector3(0, -4.95f, 0), new Vector2(3, 1));
+		GameObject land = Collide(new GameObject("Land"), new Vector3(0, -4.75f, 0), new Vector2(3, 1));
 		land.AddComponent<Rigidbody2D>().isKinematic = true;
 
 		string[] boxNames = { "Wood", "Paper", "Stone", "Steel", "Balloon" };

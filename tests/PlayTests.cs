@@ -55,8 +55,10 @@ public class PlayTests
 			run.Do("click TapButton");
 			run.Stack(1);
 			run.Do("wait 0.4");
-			Assert.Equal(-3.65f, Engine.Behaviours(true).OfType<MxBox>().First().transform.position.y, 3);
-			Assert.Equal(-3.65f + 1.6f * 9, ui.bestLine.position.y, 3);
+			Assert.Equal(-3.45f, Engine.Behaviours(true).OfType<MxBox>().First().transform.position.y, 3);
+			Assert.Equal(1, run.Count("[sound] play drop"));
+			Assert.Equal(0, run.Count("[vibrate]") + run.Count("[sound] play water"));
+			Assert.Equal(-3.45f + 1.6f * 9, ui.bestLine.position.y, 3);
 			run.Stack(3);
 			Assert.StartsWith("mode=GM_PLAY score=4 best=10 coins=1", run.Do("wait 0.4"));
 			Assert.True(Camera.main.transform.position.y > 2.0f);
@@ -112,9 +114,11 @@ public class PlayTests
 			Assert.False(UnityAdsManager.Instance.isVideoWatched);
 			Assert.Equal("mode=GM_PLAY score=1 best=0 coins=0 shown=gamePlayCanvas", run.Do(""));
 			Assert.Single(Engine.Behaviours(true).OfType<MxBox>());
+			run.Stack(1);
+			Assert.Equal(1, run.Count("[vibrate]"));
 			run.Miss();
 			run.Do("wait 1.5");
-			Assert.StartsWith("mode=GM_END score=1 best=1", run.Do("click No"));
+			Assert.StartsWith("mode=GM_END score=2 best=2", run.Do("click No"));
 		}
 	}
 
@@ -298,7 +302,7 @@ public class PlayTests
 	{
 		using (Game run = new Game()) {
 			run.Do("click TapButton", "tap", "wait 1.2");
-			Assert.Equal(-3.65f, run.box.transform.position.y, 3);
+			Assert.Equal(-3.45f, run.box.transform.position.y, 3);
 			Assert.Equal(0, game.GetScore());
 			run.Do("wait 0.4");
 			Assert.Equal(1, game.GetScore());
