@@ -48,6 +48,14 @@ public sealed class Game : IDisposable
 
 	public string log { get { return m_log.ToString(); } }
 
+	/// <summary>
+	/// The printed lines that start with p_prefix, without it.
+	/// </summary>
+	public string[] Lines(string p_prefix)
+	{
+		return log.Split(Environment.NewLine).Where(l => l.StartsWith(p_prefix)).Select(l => l.Substring(p_prefix.Length)).ToArray();
+	}
+
 	public int Count(string p_text)
 	{
 		return log.Split(p_text).Length - 1;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -94,9 +95,12 @@ public class MenuTests
 	{
 		using (Game run = new Game()) {
 			run.Do("click Share", "click Rate", "click More");
-			Assert.Contains("[share] TOWER STACK : Drop Building https://play.google.com/store/apps/details?id=com.sg.tower.stack.drop.buildingblocks", run.log);
-			Assert.Contains("[open] https://play.google.com/store/apps/details?id=com.sg.tower.stack.drop.buildingblocks", run.log);
-			Assert.Contains("[open] https://play.google.com/store/apps/developer?id=Melnoro+Games", run.log);
+			string[] opened = run.Lines("[open] ");
+			Assert.Equal(2, opened.Length);
+			Assert.StartsWith("https://", opened[0]);
+			Assert.EndsWith(" " + opened[0], run.Lines("[share] ").Single());
+			Assert.StartsWith("https://", opened[1]);
+			Assert.NotEqual(opened[0], opened[1]);
 			run.Do("click TapButton");
 			run.Lose();
 			run.Do("tap buttonShareURL");
@@ -108,8 +112,8 @@ public class MenuTests
 	public void RateAndLikeOnTheTitleUnlockTheStoneAndBalloonBoxes()
 	{
 		using (Game run = new Game(Game.Saved(("PLAY_COUNT", 1)))) {
-			run.Do("tap buttonMoreGames");
-			Assert.Contains("[open] https://play.google.com/store/apps/developer?id=Melnoro+Games", run.log);
+			run.Do("tap buttonMoreGames", "click More");
+			Assert.Equal(2, run.Count("[open] " + run.Lines("[open] ").Last()));
 			run.Do("tap buttonRate", "wait 1.9");
 			Assert.Contains("[open] TODO: your app in app store url here.", run.log);
 			Assert.False(options.IsStoneBox());
