@@ -113,7 +113,9 @@ public class MenuTests
 	{
 		using (Game run = new Game(Game.Saved(("PLAY_COUNT", 1)))) {
 			run.Do("tap buttonMoreGames", "click More");
-			Assert.Equal(2, run.Count("[open] " + run.Lines("[open] ").Last()));
+			string[] opened = run.Lines("[open] ");
+			Assert.Equal(2, opened.Length);
+			Assert.Equal(opened[1], opened[0]);
 			run.Do("tap buttonRate", "wait 1.9");
 			Assert.Contains("[open] TODO: your app in app store url here.", run.log);
 			Assert.False(options.IsStoneBox());
