@@ -94,14 +94,14 @@ public class FBManager : MonoBehaviour {
         List<string> permissions = new List<string>();
         permissions.Add("public_profile");
         FB.LogInWithReadPermissions(permissions,AuthCallBack);
-        // Time stays frozen until a successful login; an error or a cancelled login leaves
-        // timeScale at 0.
+        // Time stays frozen until the login answers.
         Time.timeScale =0;
 
     }
 
     void AuthCallBack(IResult result)
     {
+        Time.timeScale =1;
         if (result.Error != null)
         {
             Debug.Log(result.Error);
@@ -111,7 +111,6 @@ public class FBManager : MonoBehaviour {
             if (FB.IsLoggedIn)
             {
                 Debug.Log("FB is Logged In");
-                Time.timeScale =1;
             }
             else
             {

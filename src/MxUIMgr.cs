@@ -326,8 +326,8 @@ public class MxUIMgr : MonoBehaviour
 	/// </summary>
 	void loadBoxHide()
 	{
-		// Caches the unlock flags. The tap handlers and SetCharacter read these cached values, so
-		// they reflect the last call to ShowTitleMenu, not later changes in the option store.
+		// Caches the unlock flags. The tap handlers read these cached values, so they reflect the
+		// last call to ShowTitleMenu or SetCharacter, not later changes in the option store.
 		useBoxPaper= MxOptionMgr.GetInstance().IsPaperBox ();
 		useBoxStone= MxOptionMgr.GetInstance ().IsStoneBox ();
 		useBoxSteel= MxOptionMgr.GetInstance ().IsSteelBox ();
@@ -1018,6 +1018,7 @@ public class MxUIMgr : MonoBehaviour
 	{
 		// Character values 1 to 5 map to wood, stone, paper, steel and balloon. A locked or
 		// unknown value falls back to wood.
+		loadBoxHide ();
 		if (PlayerPrefs.GetInt ("Character") == 1)
 		{
 			

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,7 +24,7 @@ public class MenuTests
 			Assert.True(options.IsStoneBox());
 			Assert.Equal(2, PlayerPrefs.GetInt("Character"));
 			Assert.False(ui.lockImages[0].activeSelf);
-			run.Do("click BackButton", "click RestartButton", "click TapButton");
+			run.Do("click BackButton", "click TapButton");
 			Assert.Equal(BoxType.BT_STONE, run.box.boxType);
 		}
 	}
@@ -48,6 +51,10 @@ public class MenuTests
 			FBManager facebook = FBManager.Instance;
 			run.Do("click FBLogin");
 			Assert.Equal(0.0f, Time.timeScale);
+			// The dialog cancelled: no error and no login. The stand-in's own answer follows.
+			typeof(FBManager).GetMethod("AuthCallBack", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(facebook, new object[] { new Cancelled() });
+			Assert.Equal(1.0f, Time.timeScale);
+			Assert.True(facebook.DialogueNotLoggedIn.activeSelf);
 			run.Do("wait 0.1");
 			Assert.Equal(1.0f, Time.timeScale);
 			Assert.True(facebook.DialogueLoggedIn.activeSelf);
@@ -65,6 +72,13 @@ public class MenuTests
 			Assert.EndsWith("shown=mainMenuCanvas", run.Do("click FBLogout"));
 			Assert.True(facebook.DialogueNotLoggedIn.activeSelf);
 		}
+	}
+
+	class Cancelled : ILoginResult
+	{
+		public string Error { get { return null; } }
+		public IDictionary<string, object> ResultDictionary { get { return new Dictionary<string, object> { ["cancelled"] = true }; } }
+		public string RawResult { get { return "{\"cancelled\":true}"; } }
 	}
 
 	[Fact]
