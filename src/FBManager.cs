@@ -175,6 +175,11 @@ public class FBManager : MonoBehaviour {
 
     void GetScore(IResult result)
     {
+        if (result.Error != null)
+        {
+            Debug.Log(result.Error);
+            return;
+        }
         IDictionary<string,object> data = result.ResultDictionary;
         List<object> score_data = (List<object>)data["data"];
         // Clears old rows first so repeated queries do not stack duplicates.
@@ -225,10 +230,17 @@ public class FBManager : MonoBehaviour {
 public void SetScore(int score){
         Dictionary<string,string> scoreData = new Dictionary<string, string>();
         scoreData["score"] = score.ToString();
-        // Posts the given score as-is; the callback only logs the raw response, even on error.
+        // Posts the given score as-is; the callback logs the error or the raw response.
         FB.API("/me/scores",HttpMethod.POST,delegate(IGraphResult result){
 
-            Debug.Log("Score Submitted Successfully" + result.RawResult);
+            if (result.Error != null)
+            {
+                Debug.Log(result.Error);
+            }
+            else
+            {
+                Debug.Log("Score Submitted Successfully" + result.RawResult);
+            }
 
         },scoreData);
 

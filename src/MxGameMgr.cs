@@ -72,6 +72,7 @@ public class MxGameMgr : MonoBehaviour
 	Vector3 m_vecSwing = new Vector3();
 
 	bool m_isScreenshot = false;
+	Coroutine m_captureCo = null;
 	bool m_isSkillLine = false;
 
 	public static MxGameMgr GetInstance()
@@ -187,7 +188,10 @@ public class MxGameMgr : MonoBehaviour
 				MxOptionMgr.GetInstance().SetPlayCount(0);
 			}
 			
-			StopCoroutine("ZoomOutAndCaptureCo");
+			if (m_isScreenshot) {
+				StopCoroutine(m_captureCo);
+				m_isScreenshot = false;
+			}
 			// Making every box dynamic lets the tower collapse under physics.
 			for (int i = 0; i < arrBox.Count; i++) {
 				GameObject box = (GameObject)arrBox[i];
@@ -477,7 +481,7 @@ public class MxGameMgr : MonoBehaviour
 			if (m_isDropping) {
 				return;
 			}
-			StartCoroutine(ZoomOutAndCaptureCo(-2.8f, lastBox.transform.position.y));
+			m_captureCo = StartCoroutine(ZoomOutAndCaptureCo(-2.8f, lastBox.transform.position.y));
 		}
 	}
 

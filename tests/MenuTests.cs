@@ -87,7 +87,8 @@ public class MenuTests
 		using (Game run = new Game()) {
 			run.Do("click TapButton");
 			Assert.EndsWith("shown=gameOverCanvas", run.Lose());
-			Assert.Contains("Score Submitted Successfully{\"error\":{\"message\":\"An active access token is needed: log in first.\"}}", run.log);
+			Assert.Contains("An active access token is needed: log in first.", run.log);
+			Assert.DoesNotContain("Score Submitted Successfully", run.log);
 		}
 	}
 

@@ -82,7 +82,7 @@ public class PlayTests
 			Assert.Equal("NEW RECORD!!!", ui.textGameOverBest.text);
 			Assert.Equal("2", ui.endScoreText.text);
 			Assert.Contains("[leaderboard] score sent: 2", run.log);
-			Assert.Contains("Score Submitted Successfully", run.log);
+			Assert.Contains("An active access token is needed: log in first.", run.log);
 		}
 	}
 

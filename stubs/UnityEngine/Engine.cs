@@ -27,10 +27,10 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator body;
-			public string name;
 			public float waitUntil;
 			public bool endOfFrame;
 			public int frame;
+			public Coroutine handle = new Coroutine();
 		}
 
 		class Invocation
@@ -230,26 +230,23 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static Coroutine StartRoutine(MonoBehaviour p_owner, IEnumerator p_body, string p_name)
+		internal static Coroutine StartRoutine(MonoBehaviour p_owner, IEnumerator p_body)
 		{
-			Routine routine = new Routine { owner = p_owner, body = p_body, name = p_name };
+			Routine routine = new Routine { owner = p_owner, body = p_body };
 			s_routines.Add(routine);
 			Step(routine);
-			return new Coroutine();
+			return routine.handle;
 		}
 
 		internal static Coroutine StartRoutine(MonoBehaviour p_owner, string p_method)
 		{
 			MethodInfo method = FindMethod(p_owner.GetType(), p_method);
-			return StartRoutine(p_owner, (IEnumerator)method.Invoke(p_owner, null), p_method);
+			return StartRoutine(p_owner, (IEnumerator)method.Invoke(p_owner, null));
 		}
 
-		/// <summary>
-		/// As in Unity, stopping by name stops only the coroutines started by that name.
-		/// </summary>
-		internal static void StopRoutine(MonoBehaviour p_owner, string p_name)
+		internal static void StopRoutine(Coroutine p_handle)
 		{
-			s_routines.RemoveAll(r => r.owner == p_owner && r.name == p_name);
+			s_routines.RemoveAll(r => r.handle == p_handle);
 		}
 
 		internal static void AddInvoke(MonoBehaviour p_owner, string p_method, float p_delay, float p_rate)
@@ -599,7 +596,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator p_routine)
 		{
-			return Engine.StartRoutine(this, p_routine, null);
+			return Engine.StartRoutine(this, p_routine);
 		}
 
 		public Coroutine StartCoroutine(string p_methodName)
@@ -607,9 +604,9 @@ namespace UnityEngine
 			return Engine.StartRoutine(this, p_methodName);
 		}
 
-		public void StopCoroutine(string p_methodName)
+		public void StopCoroutine(Coroutine p_routine)
 		{
-			Engine.StopRoutine(this, p_methodName);
+			Engine.StopRoutine(p_routine);
 		}
 
 		public void Invoke(string p_methodName, float p_time)
