@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MxOptionMgr
 {
-	static MxOptionMgr s_nstance = null;
+	static MxOptionMgr s_instance = null;
 
 	public MxOptionMgr()
 	{
@@ -13,9 +13,9 @@ public class MxOptionMgr
 	
 	public static MxOptionMgr GetInstance()
 	{
-		if (s_nstance == null)
-			s_nstance = new MxOptionMgr();
-		return s_nstance;
+		if (s_instance == null)
+			s_instance = new MxOptionMgr();
+		return s_instance;
 	}
 	
 	/// <summary>
