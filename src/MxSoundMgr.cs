@@ -11,9 +11,9 @@ public class MxSoundMgr : MonoBehaviour
 	AudioSource[] m_bgms;
 
 	/// <summary>
-	/// Holds the saved "off" flag, so true means BGM is stopped.
+	/// The saved music-off option: true while BGM is stopped.
 	/// </summary>
-	bool m_bgmEnabled = false;
+	bool m_offBGM = false;
 
 	public static MxSoundMgr GetInstance()
 	{
@@ -39,7 +39,7 @@ public class MxSoundMgr : MonoBehaviour
 		}
 
 		// Must run after the sources exist; Awake builds them first.
-		m_bgmEnabled = MxOptionMgr.GetInstance().GetOffBGM();
+		m_offBGM = MxOptionMgr.GetInstance().GetOffBGM();
 	}
 
 	void LoadClip(AudioSource p_source, AudioClip p_clip)
@@ -54,12 +54,12 @@ public class MxSoundMgr : MonoBehaviour
 		p_source.playOnAwake = false;
 	}
 
-	public void OffBGM(bool p_enabled)
+	public void OffBGM(bool p_off)
 	{
-		MxOptionMgr.GetInstance().OffBGM(p_enabled);
-		m_bgmEnabled = p_enabled;
+		MxOptionMgr.GetInstance().OffBGM(p_off);
+		m_offBGM = p_off;
 
-		if (m_bgmEnabled) {
+		if (m_offBGM) {
 			StopBGM();
 		} else {
 			PlayBGM();
@@ -88,7 +88,7 @@ public class MxSoundMgr : MonoBehaviour
 		}
 		// Skipped while BGM is off or this track is already playing. Otherwise other tracks stop
 		// first, so only one plays.
-		if (m_bgmEnabled) {
+		if (m_offBGM) {
 			return;
 		}
 		if (m_bgms[p_index].isPlaying) {
