@@ -20,7 +20,7 @@ void Start()
     {
         // gameLinks must be at least as long as gameIcons, since the index is chosen from the
         // icons.
-        Application.OpenURL(string.Empty + gameLinks[gameIndex]);
+        Application.OpenURL(gameLinks[gameIndex]);
     }
 
     void UpdateInAppPromtion()

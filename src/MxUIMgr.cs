@@ -564,7 +564,6 @@ public class MxUIMgr : MonoBehaviour
 				}
 				else if(hit.transform==buttonShareURL) 
 				{
-					int score = MxGameMgr.GetInstance ().GetScore ();
 					Share();
 				}
 
