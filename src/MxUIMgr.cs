@@ -929,8 +929,8 @@ public class MxUIMgr : MonoBehaviour
 	public void SetBestLine(int bestScore)
 	{
 		// Each score step is 1.6 world units. With a best of 5, fy = 1.6 * 5 - 4.45 = 3.55; with a
-		// best of 10, fy = 11.55. Below 5, the line sits at a fixed 1.95 with a "stack to here"
-		// label.
+		// best of 10, fy = 11.55. Below 5, the line sits where a best of 4 would put it (1.95) with a
+		// "stack to here" label.
 		if(bestScore>=5)
 		{
 			MxUtils.EndableObject(bestLine,true);
@@ -941,7 +941,7 @@ public class MxUIMgr : MonoBehaviour
 		}else
 		{
 			MxUtils.EndableObject(bestLine,true);
-			float fy=1.9500003f;
+			float fy=1.6f*4-4.45f;
 			m_vecMove.Set (bestLine.transform.position.x,fy,bestLine.transform.position.z);
 			bestLine.transform.position =m_vecMove;
 			MxUtils.ChangeText(textBest,"STACK TO HERE");
