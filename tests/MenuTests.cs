@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu jobs that go through outside services, typed into the example as a person would.
+/// The menus that go through outside services, typed into the example as a person would.
 /// </summary>
 public class MenuTests
 {

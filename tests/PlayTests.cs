@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The jobs of a round, typed into the example as a person would.
+/// The title, the round and the screen effects, typed into the example as a person would.
 /// </summary>
 public class PlayTests
 {
