@@ -225,11 +225,11 @@ public class MxGameMgr : MonoBehaviour
 	{
 		// The swing speed grows by one unit per box and reaches SWING_SPEED_END after about
 		// best+20 boxes. For a best of 30 the unit is 5/50 = 0.1.
-		int temp = MxOptionMgr.GetInstance().GetBestScore() + 20;
-		if (temp < 20) {
-			temp = 20;
+		int speedSteps = MxOptionMgr.GetInstance().GetBestScore() + 20;
+		if (speedSteps < 20) {
+			speedSteps = 20;
 		}
-		m_swingSpeedUnit = (SWING_SPEED_END - SWING_SPEED_START) / temp;
+		m_swingSpeedUnit = (SWING_SPEED_END - SWING_SPEED_START) / speedSteps;
 
 		// After a watched video the score carries over instead of resetting.
 		if (UnityAdsManager.Instance.isVideoWatched == false)
